@@ -196,7 +196,7 @@ namespace Ralvanex.Utilities
         {
             try
             {
-                FileTypes type = (FileTypes)Enum.Parse(typeof(FileTypes), typeString);
+                FileTypes type = (FileTypes)Enum.Parse(typeof(FileTypes), typeString, true);
                 return type;
             }
             catch

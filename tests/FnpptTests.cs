@@ -57,6 +57,12 @@ namespace Ralvanex.Utilities.Tests
             Assert.Equal(Fnppt.FileTypes.PNG, Fnppt.GetFileType("gif"));
             Assert.Equal(Fnppt.FileTypes.PNG, Fnppt.GetFileType(""));
             Assert.Equal(Fnppt.FileTypes.PNG, Fnppt.GetFileType(null));
+
+            //GetFileTypeStringの返す文字列から元の形式に戻る
+            foreach (Fnppt.FileTypes t in Enum.GetValues(typeof(Fnppt.FileTypes)))
+            {
+                Assert.Equal(t, Fnppt.GetFileType(Fnppt.GetFileTypeString(t)));
+            }
         }
     }
 }
