@@ -56,7 +56,7 @@ namespace Ralvanex.Utilities
 
             //Microsoft PowerPointをオートメーションで利用するので、オブジェクトを初期化しておく
             object app = null;
-            object pres = null;
+            object presentations = null;
             object slds = null;
             object pptObj = null;
 
@@ -66,12 +66,12 @@ namespace Ralvanex.Utilities
                 Directory.CreateDirectory(outputDir);
 
                 //Microsoft PowerPointを起動する
-                Type h;
+                Type appType;
                 try
                 {
-                    h = Type.GetTypeFromProgID("PowerPoint.Application");
+                    appType = Type.GetTypeFromProgID("PowerPoint.Application");
                     //オートメーション サーバをインスタンス化
-                    app = Activator.CreateInstance(h);
+                    app = Activator.CreateInstance(appType);
                 }
                 catch
                 {
@@ -80,8 +80,8 @@ namespace Ralvanex.Utilities
                 }
 
                 //プレゼンテーションを開く
-                pres = app.GetType().InvokeMember("Presentations", BindingFlags.GetProperty, null, app, null);
-                pptObj = pres.GetType().InvokeMember("Open", BindingFlags.InvokeMethod, null, pres, new object[] { pptFile, true, false, false });
+                presentations = app.GetType().InvokeMember("Presentations", BindingFlags.GetProperty, null, app, null);
+                pptObj = presentations.GetType().InvokeMember("Open", BindingFlags.InvokeMethod, null, presentations, new object[] { pptFile, true, false, false });
 
                 //出力する画像ファイルのファイルタイプ
                 string type = GetFileTypeString(fileType);
@@ -135,10 +135,10 @@ namespace Ralvanex.Utilities
                 //オブジェクトの解放
                 try
                 {
-                    if (pres != null)
+                    if (presentations != null)
                     {
-                        Marshal.FinalReleaseComObject(pres);
-                        pres = null;
+                        Marshal.FinalReleaseComObject(presentations);
+                        presentations = null;
                     }
                 }
                 catch { }
