@@ -178,8 +178,7 @@ namespace Ralvanex.Utilities
         {
             try
             {
-                string val = Enum.GetName(typeof(FileTypes), fileType);
-                return val.ToLower();
+                return Enum.GetName(typeof(FileTypes), fileType).ToLower();
             }
             catch
             {
@@ -196,8 +195,7 @@ namespace Ralvanex.Utilities
         {
             try
             {
-                FileTypes type = (FileTypes)Enum.Parse(typeof(FileTypes), typeString, true);
-                return type;
+                return (FileTypes)Enum.Parse(typeof(FileTypes), typeString, true);
             }
             catch
             {
