@@ -57,7 +57,7 @@ namespace Ralvanex.Utilities
             //Microsoft PowerPointをオートメーションで利用するので、オブジェクトを初期化しておく
             object app = null;
             object presentations = null;
-            object slds = null;
+            object slides = null;
             object pptObj = null;
 
             try
@@ -87,17 +87,17 @@ namespace Ralvanex.Utilities
                 string type = GetFileTypeString(fileType);
 
                 //スライド一覧を取り出す
-                slds = pptObj.GetType().InvokeMember("Slides", BindingFlags.GetProperty, null, pptObj, null);
+                slides = pptObj.GetType().InvokeMember("Slides", BindingFlags.GetProperty, null, pptObj, null);
 
                 //スライドを画像化する
-                int slidesCount = (int)slds.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, slds, null);
+                int slidesCount = (int)slides.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, slides, null);
                 for (int n = 1; n <= slidesCount; n++)
                 {
                     object slide = null;
                     string fileName = string.Empty;
 
                     //スライドを取り出す
-                    slide = slds.GetType().InvokeMember("Item", BindingFlags.InvokeMethod, null, slds, new object[] { n });
+                    slide = slides.GetType().InvokeMember("Item", BindingFlags.InvokeMethod, null, slides, new object[] { n });
 
                     //出力先ファイル名
                     fileName = Path.Combine(outputDir, string.Format("slide{0:0000}.{1}", n, type));
@@ -124,10 +124,10 @@ namespace Ralvanex.Utilities
                 //オブジェクトの解放
                 try
                 {
-                    if (slds != null)
+                    if (slides != null)
                     {
-                        Marshal.FinalReleaseComObject(slds);
-                        slds = null;
+                        Marshal.FinalReleaseComObject(slides);
+                        slides = null;
                     }
                 }
                 catch { }
